@@ -731,6 +731,7 @@ namespace BelneLia.GalvaLia.Shell
                     showOptions.ReuseExisting = ShowScreenReuseOptions.Any;
                     showOptions.PaneName = "HomeScreen";
                     showOptions.InitialLocation = ScreenLocation.Document;
+                    ShowScreen(AOTHomeScreen.FactoryKey, new ScreenSubject(), showOptions);
                 }
 
                 IsAfterLogin = true;
@@ -1278,7 +1279,7 @@ namespace BelneLia.GalvaLia.Shell
         /// </summary>
         void InitRibbonAndMenus()
         {
-            IS.Helper.Logs.CurrentLog.AddNew("Initializing menus...", LogType.Informational);
+            IS.Helper.Logs.CurrentLog.AddNew("Initializing menus...", LogType.Information);
             DefaultMenuItems = new MenusContainer();
 
             #region consructor default menu
@@ -1344,6 +1345,16 @@ namespace BelneLia.GalvaLia.Shell
                 Image = new BitmapImage(new Uri("pack://application:,,,/BelneLia.GalvaLia.Localization;component/Resources/AOT_Open_Recent.ico")),
                 GroupOrder = 60,
                 ToolTipID = "MENU_RECENT_DESCRIPTION"
+            });
+            #endregion
+
+            #region activate
+            DefaultMenuItems.Add(new MenuContainer()
+            {
+                GroupID = "MENU_ACTIVATE",
+                Image = CommonImages.Instance.Open_16,
+                GroupOrder = 65,
+                ToolTipID = "MENU_ACTIVATE_DESCRIPTION"
             });
             #endregion
 
@@ -1494,7 +1505,7 @@ namespace BelneLia.GalvaLia.Shell
 
             #endregion
 
-            IS.Helper.Logs.CurrentLog.AddNew("Loading plugins...", LogType.Informational);
+            IS.Helper.Logs.CurrentLog.AddNew("Loading plugins...", LogType.Information);
             //加载插件并加到所有的菜单上
             Plugins = new PluginServices();
             this.Container.BuildUp<PluginServices>(Plugins);
@@ -1680,6 +1691,17 @@ ordinal++;
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// Tells the open palette and property screens which document screen is active now.
+        /// </summary>
+        private void UpdatePalette(ScreenContentControl documentScreen)
+        {
+            foreach (var screen in ScreenManager.SelectScreens(s => s is AOTPaletteScreen || s is AOTPropertyScreen))
+            {
+                (screen.Content as IAOTCommonControl)?.RunCommand("UpdatePalette", new CommandGeneralParameter { Parameter = documentScreen });
+            }
         }
         
         private void CloseMenu_PreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)

@@ -7,7 +7,6 @@ using System.Windows.Data;
 using System.Collections.Generic;
 using System.Threading;
 using IS.Controls;
-using IS.Controls.Converters;
 using IS.Helper;
 using IS.Helper.Localisation;
 

@@ -29,6 +29,7 @@ namespace Infragistics.Windows.Ribbon
             _tabControl.Items.Add(_applicationMenuTab);
             Children.Add(_tabControl);
             Tabs.CollectionChanged += Tabs_CollectionChanged;
+            Loaded += (sender, e) => IsApplicationMenuOpen = false;
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Composite.Regions;
 using Microsoft.Practices.Unity;
 using BelneLia.Visualisation.CommonShell;
+using BelneLia.GalvaLia.Infrastructure;
 
 
 namespace BelneLia.GalvaLia.Shell
@@ -28,6 +28,9 @@ namespace BelneLia.GalvaLia.Shell
             _screenFactoryCatalog.RegisterScreenFactory(AOTHomeScreen.FactoryKey, typeof(AOTHomeScreen));
             _screenFactoryCatalog.RegisterScreenFactory(AOTLogScreen.FactoryKey, typeof(AOTLogScreen));
             _screenFactoryCatalog.RegisterScreenFactory(AOTUserRolesScreen.FactoryKey, typeof(AOTUserRolesScreen));
+            _screenFactoryCatalog.RegisterScreenFactory(AOTConfigurationScreen.FactoryKey, typeof(AOTConfigurationScreen));
+            _container.RegisterType<IAOTViewModel, AOTSessionManager>("AOTSessionManager", new ContainerControlledLifetimeManager());
+            _container.RegisterType<IAOTViewModel, AOTSession>("AOTSession");
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using IS.Core;
 using Microsoft.Win32;
 using IS.Helper;
-using IS.Helper.Models.Helper;
 
 namespace BelneLia.GalvaLia.Shell
 {

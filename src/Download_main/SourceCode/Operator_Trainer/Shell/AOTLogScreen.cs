@@ -45,7 +45,7 @@ namespace BelneLia.GalvaLia.Shell
                 }
 
                 //First log in AOT will appear here.
-                Logs.CurrentLog.AddNew("Loading configuration...", LogType.INFO);
+                Logs.CurrentLog.AddNew("Loading configuration...", LogType.Information);
             }
             //We update header again
             Header = "Log";
@@ -78,7 +78,7 @@ namespace BelneLia.GalvaLia.Shell
         {
             Logs.CurrentLog.ApplicationStatus = PART_Log;
             //First log in AOT will appear here.
-            Logs.CurrentLog.AddNew("Loading configuration...", LogType.INFO);
+            Logs.CurrentLog.AddNew("Loading configuration...", LogType.Information);
             PART_Log.Configuration = ConfigurationData.Deserialize();
         }
 
