@@ -35,7 +35,7 @@ namespace BelneLia.Visualisation.CommonShell
 
             var catalog = GetModuleCatalog();
             catalog.Load();
-            foreach (var module in catalog.Modules.ToList())
+            foreach (var module in catalog.Modules)
             {
                 ((IModule)Container.Resolve(module.ModuleType)).Initialize();
             }
