@@ -15,7 +15,8 @@ namespace GalvaLia.Tests
             var communication = new ProductCommunication { IsJustRefreshSearch = false };
             var received = new List<UIRefreshEventArg>();
             IProductCommunication product = communication;
-            product.ReloadData += (sender, e) => received.Add(e);
+            MarketplaceUIRefreshHander first = (sender, e) => received.Add(e);
+            product.ReloadData += first;
             product.ReloadData += (sender, e) => received.Add(e);
 
             communication.OnReload();
@@ -23,6 +24,11 @@ namespace GalvaLia.Tests
             Assert.Equal(2, received.Count);
             Assert.Same(communication, received[0].ProductCommunicator);
             Assert.False(received[0].IsJustRefreshSearch);
+
+            product.ReloadData -= first;
+            communication.OnReload();
+
+            Assert.Equal(3, received.Count);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using BelneLia.Exchange.Launcher;
+using IS.Helper;
 using System;
 using System.ComponentModel;
 using System.Reflection;
@@ -57,8 +58,9 @@ namespace BelneLia.GalvaLia.Shell
                     tempCommandEvent(this, eventArg);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Injection.WriteLine(ex);
             }
         }
 
@@ -84,7 +86,7 @@ namespace BelneLia.GalvaLia.Shell
                 }
                 else
                 {
-                    this.CommandEvent = new MarketplaceUIRefreshHander(value.Invoke);
+                    this.CommandEvent = value;
                 }
             }
 
