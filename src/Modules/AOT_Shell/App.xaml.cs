@@ -162,7 +162,8 @@ namespace BelneLia.GalvaLia.Shell
 
             if (cmdLine != null && cmdLine.Length > 1 && Logs.CurrentLog != null)
             {
-                Logs.CurrentLog.AddNew(string.Format("Command line : [{0}].", Environment.CommandLine), LogType.Information);
+                var loggedArgs = cmdLine.Select(arg => arg.Split('=')[0].Trim().ToLower() == "pass" ? "pass=***" : arg);
+                Logs.CurrentLog.AddNew(string.Format("Command line : [{0}].", string.Join(" ", loggedArgs)), LogType.Information);
             }
         }
 
