@@ -1682,9 +1682,9 @@ ordinal++;
                         if (cp.Result != null)
                         {
                             bool result = false;
-                            if (bool.TryParse(cp.Result.ToString(), out result))
+                            if (bool.TryParse(cp.Result.ToString(), out result) && result)
                             {
-                                return result;
+                                return true;
                             }
                         }
                     }
@@ -1843,9 +1843,9 @@ ordinal++;
             {
                 return parent;
             }
+            var i = 0;
             foreach (var item in list)
             {
-                var i = 0;
                 foreach (var subitem in item.Children)
                 {
                     RowDefinition rd = new RowDefinition();
@@ -1913,7 +1913,7 @@ ordinal++;
                         break;
                 }
                 item.FilePath = fileObject.FullName;
-                item.FileModifiedTime = fileObject.LastAccessTime;
+                item.FileModifiedTime = fileObject.LastWriteTime;
                 recentItems.Add(item);
             }
             objRecentList.SetRecentList(recentItems);
@@ -2059,7 +2059,10 @@ ordinal++;
         private void RecentCase_Clicked(object sender, RoutedEventArgs e)
         {
             string fullPath = (sender as ButtonTool).ToolTip as string;
-            OpenFile(fullPath);
+            var history = ApplicationSessionInformation.History.GetFiles().FirstOrDefault(x => string.Equals(x.FilePath, fullPath));
+            // the icons in the order of HistoryObj.HistoryType
+            string[] iconUris = { SequencerIconUri, EditorIconUri, RuntimeIconUri, CommunicationIconUri, OPCServerIconUri };
+            OpenFile(fullPath, history != null ? new BitmapImage(new Uri(iconUris[(int)history.Type])) : null);
         }
 
         private bool OpenFile(string pathName, BitmapImage img = null)
@@ -2095,7 +2098,14 @@ ordinal++;
             {
                 if (imgUri.Equals(SequencerIconUri, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    PublishEventAggregator("AOTSequencerScreen", pathName, "OPENRECENT");
+                    if (ApplicationSessionInformation.IsAdmin)
+                    {
+                        PublishEventAggregator("AOTSequencerScreen", pathName, "OPENRECENT");
+                    }
+                    else
+                    {
+                        MessageBox.Show(AOTResource.MESSAGE_NOT_PERMISSION, AOTResource.PROGRAM_NAME, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    }
                 }
                 else if (imgUri.Equals(RuntimeIconUri, StringComparison.InvariantCultureIgnoreCase))
                 {
@@ -2406,6 +2416,11 @@ ordinal++;
             var fileExt = Path.GetExtension(fileName);
             if (fileExt.Equals(".xml", StringComparison.InvariantCultureIgnoreCase))
             {
+                if (!ApplicationSessionInformation.IsAdmin)
+                {
+                    MessageBox.Show(AOTResource.MESSAGE_NOT_PERMISSION, AOTResource.PROGRAM_NAME, MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
                 PublishEventAggregator("AOTSequencerScreen", fileName, "OPENRECENT");
                 ShellHelper.CloseStartUsingDialog(this.ScreenManager);
             }
