@@ -271,6 +271,8 @@ namespace BelneLia.GalvaLia.Shell
         /// </summary>
         public void OnLogsChange(DependencyPropertyChangedEventArgs e)
         {
+            if (e.OldValue is Logs oldLogs)
+                oldLogs.CollectionChanged -= Logs_CollectionChanged;
             if (Logs != null)
                 Logs.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(Logs_CollectionChanged);
         }

@@ -94,7 +94,7 @@ namespace BelneLia.GalvaLia.Shell
             {
                 CheckFileExists = true,
                 InitialDirectory = ApplicationSessionInformation.ProjectsPath,
-                Filter = "JPEG Files (*.jpeg)|*.jpg|JPG Files (*.jpg)|*.jpg|PNG Files (*.png)|*.png|GIF Files (*.gif)|*.gif|All Picture Files|*.bmp;*.gif;*.jpeg;*.jpg;*.png;*.tif;*.tiff|All files (*.*)|*.*",
+                Filter = "JPEG Files (*.jpeg)|*.jpeg|JPG Files (*.jpg)|*.jpg|PNG Files (*.png)|*.png|GIF Files (*.gif)|*.gif|All Picture Files|*.bmp;*.gif;*.jpeg;*.jpg;*.png;*.tif;*.tiff|All files (*.*)|*.*",
                 FilterIndex = 5
             };
             

@@ -27,7 +27,7 @@ namespace BelneLia.GalvaLia.Shell
                 if (string.Compare(x, "/new", true, CultureInfo.InvariantCulture) == 0)
                     OpenNewArgument = true;
 
-                else if (x[0] != '/' && x[0] != '-')
+                else if (x.Length > 0 && x[0] != '/' && x[0] != '-')
                     FileArgument = x;
             }
         }
