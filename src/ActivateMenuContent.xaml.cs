@@ -53,15 +53,15 @@ namespace BelneLia.GalvaLia.Shell
         #endregion Constructors
 
         #region Public members
-        public static readonly DependencyProperty PointsProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty DataTablesProperty = DependencyProperty.Register(
         "DataTables",
         typeof(List<DataTableClass>),
         typeof(ActivateMenuContent),
         new UIPropertyMetadata(null));
         public List<DataTableClass> DataTables              //Using a DependencyProperty as the backing store for Itemsource.  This enables animation, styling, binding, etc...
         {
-            get => (List<DataTableClass>) GetValue(PointsProperty);
-            set => SetValue(PointsProperty, value);
+            get => (List<DataTableClass>) GetValue(DataTablesProperty);
+            set => SetValue(DataTablesProperty, value);
         }
 
         public static readonly DependencyProperty ActivateItemProperty =

@@ -444,7 +444,7 @@ namespace BelneLia.GalvaLia.Shell
         /// <summary>
         /// Gets or sets the ShowWarningLog.
         /// </summary>
-        public bool ShowWarningsLogs
+        public bool ShowWarningLogs
         {
             get
             {
@@ -457,7 +457,7 @@ namespace BelneLia.GalvaLia.Shell
         }
 
         /// <summary>
-        /// Called when the value of the <see cref="ShowWarningsLogs" /> property is changed.
+        /// Called when the value of the <see cref="ShowWarningLogs" /> property is changed.
         /// </summary>
         /// <remarks>
         /// This is a static method.
@@ -468,7 +468,7 @@ namespace BelneLia.GalvaLia.Shell
         }
 
         /// <summary>
-        /// Called when the value of the <see cref="ShowWarningsLogs" /> property is changed.
+        /// Called when the value of the <see cref="ShowWarningLogs" /> property is changed.
         /// </summary>
         public void OnShowWarningLogsChange(DependencyPropertyChangedEventArgs e)
         {
@@ -476,7 +476,7 @@ namespace BelneLia.GalvaLia.Shell
         }
 
         /// <summary>
-        /// Identifies the <see cref="ShowWarningsLogs" /> dependency property.
+        /// Identifies the <see cref="ShowWarningLogs" /> dependency property.
         /// </summary>
         public static readonly DependencyProperty ShowWarningLogsProperty =
             DependencyProperty.Register(
@@ -723,7 +723,7 @@ namespace BelneLia.GalvaLia.Shell
             if (ShowErrorLogs)
                 visibleTypes = visibleTypes | LogType.Error;
 
-            if (ShowWarningsLogs)
+            if (ShowWarningLogs)
                 visibleTypes = visibleTypes | LogType.Warning;
 
             if (ShowRuntimeAlarmLogs)

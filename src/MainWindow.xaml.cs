@@ -1970,9 +1970,9 @@ ordinal++;
                     ApplicationSessionInformation.History.Deserialize(Path.Combine(ApplicationSessionInformation.StorePath, "HistoryFiles.set"));
                     if (itemCapture.Count > 0)
                     {
-                        foreach (var operatorTrainingtem in itemCapture)
+                        foreach (var historyItem in itemCapture)
                         {
-                            ApplicationSessionInformation.History.AddFile(operatorTrainingtem);
+                            ApplicationSessionInformation.History.AddFile(historyItem);
                         }
                     }
 
@@ -2042,14 +2042,14 @@ ordinal++;
                 {
                     if (!string.IsNullOrEmpty(itemFullPath))
                     {
-                        var isHistoryMenuItem = new ButtonTool()
+                        var historyMenuItem = new ButtonTool()
                         {
                             Caption = System.IO.Path.GetFileName(itemFullPath).Replace("_", "__"),
                             ToolTip = itemFullPath
                         };
 
-                        isHistoryMenuItem.Click += RecentCase_Clicked;
-                        menu.RecentItems.Add(isHistoryMenuItem);
+                        historyMenuItem.Click += RecentCase_Clicked;
+                        menu.RecentItems.Add(historyMenuItem);
                     }
                 }
             }

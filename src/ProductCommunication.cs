@@ -8,7 +8,7 @@ namespace BelneLia.GalvaLia.Shell
 {
     public class ProductCommunication : IProductCommunication, INotifyPropertyChanged
     {
-        private bool _IsLoadingData;
+        private bool _IsLoadingDataCompleted;
 
         private bool _IsJustRefreshSearch = true;
 
@@ -109,10 +109,10 @@ namespace BelneLia.GalvaLia.Shell
         /// </summary>
         public bool IsLoadingDataCompleted
         {
-            get { return _IsLoadingData; }
+            get { return _IsLoadingDataCompleted; }
             set
             {
-                _IsLoadingData = value;
+                _IsLoadingDataCompleted = value;
                 RaisePropertyChanged("IsLoadingDataCompleted");
             }
         }
