@@ -768,7 +768,7 @@ namespace BelneLia.GalvaLia.Shell
                             }
                         }
                     }
-                    else if (ApplicationSessionInformation.StartUpMode == 1)
+                    else if (ApplicationSessionInformation.StartUpMode == AOTStartUpMode.Editor)
                     {
                         if (ApplicationSessionInformation.IsAdmin)
                         {
@@ -791,7 +791,7 @@ namespace BelneLia.GalvaLia.Shell
                             MessageBox.Show(AOTResource.MESSAGE_NOT_PERMISSION, AOTResource.PROGRAM_NAME, MessageBoxButton.OK, MessageBoxImage.Warning);
                         }
                     }
-                    else if (ApplicationSessionInformation.StartUpMode == 2)
+                    else if (ApplicationSessionInformation.StartUpMode == AOTStartUpMode.Runtime)
                     {
                         if (ApplicationSessionInformation.StartUpWithFilePath.ToLower().EndsWith(".xml"))
                         {
@@ -2298,7 +2298,7 @@ ordinal++;
 
                 ShowScreenEventArgs args = new ShowScreenEventArgs
                 {
-                    ScreenFactoryKey = "AOTConfigurationScreenFactory",
+                    ScreenFactoryKey = AOTConfigurationScreen.FactoryKey,
                     ScreenSubject = new AOTPlugInScreenSubject() { Parameter = items },
                     PaneName = "Configuration",
                     CreateNewTab = true,
