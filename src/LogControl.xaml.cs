@@ -95,7 +95,7 @@ namespace BelneLia.GalvaLia.Shell
                                         "PanelMaxHeight",
                                         typeof(double),
                                         typeof(LogControl),
-                                        new UIPropertyMetadata((double)(30))
+                                        new UIPropertyMetadata(30.0)
                                        );
 
         #endregion

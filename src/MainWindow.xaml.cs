@@ -1033,9 +1033,7 @@ namespace BelneLia.GalvaLia.Shell
 
         public override ShowScreenEventArgs SelectContentForNewScreenTab(ScreenContentControl activeScreen)
         {
-            var args = base.SelectContentForNewScreenTab(activeScreen);
-
-            return args;
+            return base.SelectContentForNewScreenTab(activeScreen);
         }
 
         void CloseScreens(AOTCloseScreensEventArgs args)
@@ -1212,8 +1210,7 @@ namespace BelneLia.GalvaLia.Shell
 
         private ProductCommunication SetProductCommunication()
         {
-            ProductCommunication pc = null;
-            pc = new ProductCommunication();
+            var pc = new ProductCommunication();
             pc.ProductName = "GalvaLia";
             pc.ProductDisplayVersion = "V11";
             pc.ProductInternalVersion = "1";            

@@ -38,8 +38,8 @@ namespace BelneLia.GalvaLia.Shell
         /// </summary>
         public event ContextChangedEventHander OnContextChanged
         {
-            add { _DoContextChanged = (ContextChangedEventHander)Delegate.Combine(_DoContextChanged, value); }
-            remove { _DoContextChanged = (ContextChangedEventHander)Delegate.Remove(_DoContextChanged, value); }
+            add { _DoContextChanged += value; }
+            remove { _DoContextChanged -= value; }
         }
 
         /// <summary>
@@ -130,8 +130,8 @@ namespace BelneLia.GalvaLia.Shell
 
         event PropertyChangedEventHandler INotifyPropertyChanged.PropertyChanged
         {
-            add { PropertyChanged = (PropertyChangedEventHandler)Delegate.Combine(PropertyChanged, value); }
-            remove { PropertyChanged = (PropertyChangedEventHandler)Delegate.Remove(PropertyChanged, value); }
+            add { PropertyChanged += value; }
+            remove { PropertyChanged -= value; }
         }
 
         /// <summary>
